@@ -2,10 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using System.Windows.Forms;
-using ODBCMngr;
 using Infralution.Licensing;
-using SSClasses;
-using WindowsControlLibrary1;
 
 namespace SurfSense
 {
