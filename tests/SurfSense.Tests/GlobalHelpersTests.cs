@@ -9,9 +9,7 @@ namespace SurfSense.Tests
 	{
 		public GlobalHelpersTests()
 		{
-			TestEnvironment.ClearProgramStore();
-			GlobalHelpers.SetCurrentLocale("en-US");
-			GlobalHelpers.AppParams = null;
+			TestEnvironment.StartAsFirstRun();
 		}
 
 		private static string[] Names(LocalInitContainer parameters)

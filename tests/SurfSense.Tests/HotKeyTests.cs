@@ -51,8 +51,7 @@ namespace SurfSense.Tests
 		[Fact]
 		public void TheHotkeyOpensTheCurrentEnginesResultsForTheClipboardText()
 		{
-			TestEnvironment.ClearProgramStore();
-			GlobalHelpers.SetCurrentLocale("en-US");
+			TestEnvironment.StartAsFirstRun();
 			MainForm form = null;
 			ManualResetEvent shown = new ManualResetEvent(false);
 			Thread ui = new Thread(delegate()

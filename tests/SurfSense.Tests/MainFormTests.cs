@@ -7,10 +7,7 @@ namespace SurfSense.Tests
 	{
 		public MainFormTests()
 		{
-			TestEnvironment.ClearProgramStore();
-			GlobalHelpers.GotFromWeb = false;
-			GlobalHelpers.AppParams = null;
-			GlobalHelpers.AllSettings = null;
+			TestEnvironment.StartAsFirstRun();
 		}
 
 		[Fact]

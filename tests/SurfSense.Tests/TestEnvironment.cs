@@ -25,14 +25,21 @@ namespace SurfSense.Tests
 				null, null, typeof(GlobalHelpers).Assembly.Evidence, typeof(Url));
 		}
 
-		/// <summary>Empties the program's store, so that a test starts as a first run does.</summary>
-		public static void ClearProgramStore()
+		/// <summary>
+		/// Empties the program's store, sets the locale to en-US and forgets what GlobalHelpers
+		/// loaded, so that a test starts as a first run does.
+		/// </summary>
+		public static void StartAsFirstRun()
 		{
 			IsolatedStorageFile store = ProgramStore();
 			foreach (string file in store.GetFileNames("*"))
 			{
 				store.DeleteFile(file);
 			}
+			GlobalHelpers.SetCurrentLocale("en-US");
+			GlobalHelpers.GotFromWeb = false;
+			GlobalHelpers.AppParams = null;
+			GlobalHelpers.AllSettings = null;
 		}
 
 		public static string RegistryValue(string name)
