@@ -86,6 +86,7 @@ SWP_SHOWWINDOW);
 
             // ShowDialog blocks the caller until the results window is closed.
             f.ShowDialog();
+            f.Dispose();
         }
 
         

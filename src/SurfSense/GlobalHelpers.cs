@@ -172,6 +172,7 @@ namespace SurfSense
 		public static bool GetParamsFromLocalCache(string locale)
 		{
 			bool success = false;
+			StreamReader sr = null;
 			try
 			{
 				XmlSerializer xmlSerializer1 = new XmlSerializer(typeof (LocalInitContainer));
@@ -182,7 +183,7 @@ namespace SurfSense
 				IsolatedStorageFileStream serialisedStream;
 				serialisedStream = new IsolatedStorageFileStream(locale+"_Params.xml",
 					FileMode.Open, FileAccess.Read, FileShare.None, foldersStore);
-				StreamReader sr = new StreamReader(serialisedStream);
+				sr = new StreamReader(serialisedStream);
 				m_AppParams =
 					(LocalInitContainer) xmlSerializer1.Deserialize(sr);
 				if (m_AppParams == null)
@@ -197,6 +198,11 @@ namespace SurfSense
 			catch (Exception exc)
 			{
 				string message = exc.Message;
+				if (sr != null)
+				{
+					// Closed before the fallback, which rewrites this same file.
+					sr.Close();
+				}
 				// Any failure to open or parse the cached file, including a file that reads back
 				// as null, falls through to the built-in resource, which also rewrites the cache
 				// for this locale.
@@ -207,6 +213,7 @@ namespace SurfSense
 		public static LocalInitContainer GetTempCustomParamsFromLocalCache()
 		{
 			LocalInitContainer result;
+			StreamReader sr = null;
 			try
 			{
 				XmlSerializer xmlSerializer1 = new XmlSerializer(typeof (LocalInitContainer));
@@ -215,7 +222,7 @@ namespace SurfSense
 				IsolatedStorageFileStream serialisedStream;
 				serialisedStream = new IsolatedStorageFileStream(CUSTOMPARAMS_FILENAME,
 					FileMode.Open, FileAccess.Read, FileShare.None, foldersStore);
-				StreamReader sr = new StreamReader(serialisedStream);
+				sr = new StreamReader(serialisedStream);
 				result =
 					(LocalInitContainer) xmlSerializer1.Deserialize(sr);
 				sr.Close();
@@ -223,6 +230,11 @@ namespace SurfSense
 			catch (Exception exc)
 			{
 				string message = exc.Message;
+				if (sr != null)
+				{
+					// Closed before the fallback, which rewrites this same file.
+					sr.Close();
+				}
 				// Falls back to the built-in custom list and writes it to the cache, so the next
 				// read finds CustomParams.xml.
 				result = ReadTempCustomParamsResourceAndWriteToIsolatedStore(m_CurrentLocale);
@@ -291,6 +303,7 @@ namespace SurfSense
 			// succeed without a separate existence check.
 			keyCU = Registry.CurrentUser.CreateSubKey(REG_CU_SURFSENSE_KEY);
 			keyCU.SetValue("Locale", locale);
+			keyCU.Close();
 			m_CurrentLocale = locale;
 		}
 		internal static void GetCurrentLocale()
@@ -300,6 +313,7 @@ namespace SurfSense
 			RegistryKey keyCU;
 			keyCU = Registry.CurrentUser.CreateSubKey(REG_CU_SURFSENSE_KEY);
 			locale = (string)keyCU.GetValue("Locale");
+			keyCU.Close();
 			// A missing or empty registry value defaults to en-US and is written back, so later
 			// reads find a value.
 			if (locale == null || locale == "")
@@ -330,6 +344,7 @@ namespace SurfSense
 		private static LocalInitContainer GetTempParamsFromLocalCache(string locale)
 		{
 			LocalInitContainer result;
+			StreamReader sr = null;
 			try
 			{
 				XmlSerializer xmlSerializer = new XmlSerializer(typeof (LocalInitContainer));
@@ -338,7 +353,7 @@ namespace SurfSense
 				IsolatedStorageFileStream serialisedStream;
 				serialisedStream = new IsolatedStorageFileStream(locale + "_Params.xml",
 					FileMode.Open, FileAccess.Read, FileShare.None, foldersStore);
-				StreamReader sr = new StreamReader(serialisedStream);
+				sr = new StreamReader(serialisedStream);
 				result =
 					(LocalInitContainer) xmlSerializer.Deserialize(sr);
 				sr.Close();
@@ -346,6 +361,10 @@ namespace SurfSense
 			catch (Exception exc)
 			{
 				string message = exc.Message;
+				if (sr != null)
+				{
+					sr.Close();
+				}
 				// Unlike the non-temporary path, this fallback reads the built-in resource without
 				// writing it back to the cache.
 				result = ReadTempParamsResourceAndWriteToIsolatedStore(locale);
@@ -500,6 +519,7 @@ namespace SurfSense
 			// string.
 			string str = showSplash ? "True" : "False";
 			keyCU.SetValue("ShowSplash", str);
+			keyCU.Close();
 			m_ShowSplash = showSplash;
 		}
 	}

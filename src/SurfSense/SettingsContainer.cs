@@ -307,6 +307,7 @@ namespace SurfSense
 				this.m_SingleBrowserInstance	= sc.m_SingleBrowserInstance;
 				this.m_WordRecorder				= sc.m_WordRecorder;
 				this.m_Opacity					= sc.m_Opacity;
+				this.m_ShowSplash				= sc.m_ShowSplash;
 
 				this.m_ConnectionString			= sc.ConnectionString;
 				this.m_DatabaseQuery			= sc.m_DatabaseQuery;
@@ -393,8 +394,7 @@ namespace SurfSense
 		#region ICloneable Members
 
 		/// <summary>
-		/// IC is cloned, while the engine and all other values are assigned directly; ShowSplash is
-		/// copied here although loading does not restore it.
+		/// IC is cloned, while the engine and all other values are assigned directly.
 		/// </summary>
 		object ICloneable.Clone()
 		{

@@ -26,7 +26,8 @@ public struct GUITHREADINFO {
 	public Int32 hwndCapture;
 	public Int32 hwndMenuOwner;
 	public Int32 hwndMoveSize;
-	public RECT hwndCaret;
+	public Int32 hwndCaret;
+	public RECT rcCaret;
 }
 #endregion
 

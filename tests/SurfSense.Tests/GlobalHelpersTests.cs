@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
 
@@ -30,6 +35,30 @@ namespace SurfSense.Tests
 			return engine;
 		}
 
+		/// <summary>
+		/// Runs the call and closes any window it shows (a message box blocks under Xvfb); true if
+		/// one was shown.
+		/// </summary>
+		private static bool ShowsAMessage(Action call)
+		{
+			bool shown = false;
+			using (Timer timer = new Timer())
+			{
+				timer.Interval = 1000;
+				timer.Tick += delegate
+				{
+					foreach (Form open in new List<Form>(Application.OpenForms.OfType<Form>()))
+					{
+						shown = true;
+						open.Close();
+					}
+				};
+				timer.Start();
+				call();
+			}
+			return shown;
+		}
+
 		[Fact]
 		public void ParametersComeFromTheServiceElseTheCacheElseTheBuiltInResource()
 		{
@@ -51,6 +80,16 @@ namespace SurfSense.Tests
 			Assert.True(GlobalHelpers.GetGlobalParameters());
 			Assert.Equal(new string[] { "Google", "Bing" }, Names(GlobalHelpers.AppParams));
 			Assert.True(TestEnvironment.ProgramStore().FileExists("en-US_Params.xml"));
+
+			// A corrupt cache is read past and rewritten from the built-in resource, with no error box.
+			using (IsolatedStorageFileStream file = new IsolatedStorageFileStream("en-US_Params.xml", FileMode.Create, TestEnvironment.ProgramStore()))
+			{
+				file.WriteByte((byte)'<');
+			}
+			Assert.False(ShowsAMessage(delegate { Assert.True(GlobalHelpers.GetGlobalParameters()); }));
+			GlobalHelpers.AppParams = null;
+			Assert.True(GlobalHelpers.GetParamsFromLocalCache("en-US"));
+			Assert.Equal(new string[] { "Google", "Bing" }, Names(GlobalHelpers.AppParams));
 		}
 
 		[Fact]
@@ -82,6 +121,7 @@ namespace SurfSense.Tests
 			settings.HKModifier = SettingsContainer.HotKeyModifier.ALT;
 			settings.BrowserLocation = new Rectangle(10, 20, 300, 400);
 			settings.Opacity = 55;
+			settings.ShowSplash = true;
 			settings.CurrentEngine = parameters.Engines[1];
 			settings.CacheSettings();
 
@@ -90,6 +130,7 @@ namespace SurfSense.Tests
 			Assert.Equal(SettingsContainer.HotKeyModifier.ALT, loaded.HKModifier);
 			Assert.Equal(new Rectangle(10, 20, 300, 400), loaded.BrowserLocation);
 			Assert.Equal(55, loaded.Opacity);
+			Assert.True(loaded.ShowSplash);
 			Assert.Equal("Bing", loaded.CurrentEngine.Name);
 
 			SettingsContainer clone = (SettingsContainer)((ICloneable)loaded).Clone();
