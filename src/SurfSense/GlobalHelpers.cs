@@ -175,7 +175,7 @@ namespace SurfSense
 			StreamReader sr = null;
 			try
 			{
-				XmlSerializer xmlSerializer1 = new XmlSerializer(typeof (LocalInitContainer));
+				XmlSerializer xmlSerializer = new XmlSerializer(typeof (LocalInitContainer));
 				IsolatedStorageFile foldersStore;
 				// Every cache file lives in the store scoped to the current user and this
 				// assembly, so other users and other assemblies see separate copies.
@@ -185,7 +185,7 @@ namespace SurfSense
 					FileMode.Open, FileAccess.Read, FileShare.None, foldersStore);
 				sr = new StreamReader(serialisedStream);
 				m_AppParams =
-					(LocalInitContainer) xmlSerializer1.Deserialize(sr);
+					(LocalInitContainer) xmlSerializer.Deserialize(sr);
 				if (m_AppParams == null)
 				{
 					// Forces a null result into the catch so it is treated like a missing or
@@ -216,7 +216,7 @@ namespace SurfSense
 			StreamReader sr = null;
 			try
 			{
-				XmlSerializer xmlSerializer1 = new XmlSerializer(typeof (LocalInitContainer));
+				XmlSerializer xmlSerializer = new XmlSerializer(typeof (LocalInitContainer));
 				IsolatedStorageFile foldersStore;
 				foldersStore = IsolatedStorageFile.GetStore(IsolatedStorageScope.User | IsolatedStorageScope.Assembly, null, null);
 				IsolatedStorageFileStream serialisedStream;
@@ -224,7 +224,7 @@ namespace SurfSense
 					FileMode.Open, FileAccess.Read, FileShare.None, foldersStore);
 				sr = new StreamReader(serialisedStream);
 				result =
-					(LocalInitContainer) xmlSerializer1.Deserialize(sr);
+					(LocalInitContainer) xmlSerializer.Deserialize(sr);
 				sr.Close();
 			}
 			catch (Exception exc)
@@ -246,7 +246,7 @@ namespace SurfSense
 			IsolatedStorageFileStream serialisedStream = null;
 			try
 			{
-				XmlSerializer xmlSerializer1 = new XmlSerializer(typeof (LocalInitContainer));
+				XmlSerializer xmlSerializer = new XmlSerializer(typeof (LocalInitContainer));
 				IsolatedStorageFile foldersStore;
 				foldersStore = IsolatedStorageFile.GetStore(IsolatedStorageScope.User | IsolatedStorageScope.Assembly, null, null);
 				// FileMode.Create truncates any existing cache for this locale before the new
@@ -254,7 +254,7 @@ namespace SurfSense
 				serialisedStream = new IsolatedStorageFileStream(locale + "_Params.xml",
 					FileMode.Create, FileAccess.Write, FileShare.None, foldersStore);
 				StreamWriter sw = new StreamWriter(serialisedStream);
-				xmlSerializer1.Serialize(sw, m_AppParams);
+				xmlSerializer.Serialize(sw, m_AppParams);
 				sw.Close();
 			}
 			catch (Exception exc)
@@ -274,13 +274,13 @@ namespace SurfSense
 			IsolatedStorageFileStream serialisedStream = null;
 			try
 			{
-				XmlSerializer xmlSerializer1 = new XmlSerializer(typeof (LocalInitContainer));
+				XmlSerializer xmlSerializer = new XmlSerializer(typeof (LocalInitContainer));
 				IsolatedStorageFile foldersStore;
 				foldersStore = IsolatedStorageFile.GetStore(IsolatedStorageScope.User | IsolatedStorageScope.Assembly, null, null);
 				serialisedStream = new IsolatedStorageFileStream(CUSTOMPARAMS_FILENAME,
 					FileMode.Create, FileAccess.Write, FileShare.None, foldersStore);
 				StreamWriter sw = new StreamWriter(serialisedStream);
-				xmlSerializer1.Serialize(sw, customParams);
+				xmlSerializer.Serialize(sw, customParams);
 				sw.Close();
 			}
 			catch (Exception exc)
@@ -327,12 +327,12 @@ namespace SurfSense
 		/// Same web-then-cache order as GetGlobalParameters, but the result is returned instead of
 		/// being stored in AppParams, and GotFromWeb is left unchanged.
 		/// </summary>
-		internal static LocalInitContainer GetGlobalParamsTemporarily(string m_CurrentLocale)
+		internal static LocalInitContainer GetGlobalParamsTemporarily(string locale)
 		{
-			LocalInitContainer result = GetTempParamsFromWeb(m_CurrentLocale);
+			LocalInitContainer result = GetTempParamsFromWeb(locale);
 			if (result == null)
 			{
-				result = GetTempParamsFromLocalCache(m_CurrentLocale);
+				result = GetTempParamsFromLocalCache(locale);
 			}
 			return result;
 		}
@@ -367,11 +367,11 @@ namespace SurfSense
 				}
 				// Unlike the non-temporary path, this fallback reads the built-in resource without
 				// writing it back to the cache.
-				result = ReadTempParamsResourceAndWriteToIsolatedStore(locale);
+				result = ReadTempParamsResource(locale);
 			}
 			return result;
 		}
-		private static LocalInitContainer ReadTempParamsResourceAndWriteToIsolatedStore(string locale)
+		private static LocalInitContainer ReadTempParamsResource(string locale)
 		{
 			LocalInitContainer result = null;
 			try
@@ -475,17 +475,17 @@ namespace SurfSense
 			}
 		}
 
-		internal static LocalEngineCollection GetEngines(string m_TempLocale)
+		internal static LocalEngineCollection GetEngines(string locale)
 		{
 			throw new Exception("The method or operation is not implemented.");
 		}
 
-		internal static void SetCustomParams(LocalEngineCollection m_CustomEngines)
+		internal static void SetCustomParams(LocalEngineCollection customEngines)
 		{
 			IsolatedStorageFileStream serialisedStream = null;
 			try
 			{
-				XmlSerializer xmlSerializer1 = new XmlSerializer(typeof (LocalInitContainer));
+				XmlSerializer xmlSerializer = new XmlSerializer(typeof (LocalInitContainer));
 				IsolatedStorageFile foldersStore;
 				foldersStore = IsolatedStorageFile.GetStore(IsolatedStorageScope.User | IsolatedStorageScope.Assembly, null, null);
 				serialisedStream = new IsolatedStorageFileStream(CUSTOMPARAMS_FILENAME,
@@ -493,8 +493,8 @@ namespace SurfSense
 				StreamWriter sw = new StreamWriter(serialisedStream);
 				// This replaces the engine list of the shared AppParams object in memory as well
 				// as in the file, and it requires AppParams to be loaded already.
-				m_AppParams.Engines = m_CustomEngines;
-				xmlSerializer1.Serialize(sw, m_AppParams);
+				m_AppParams.Engines = customEngines;
+				xmlSerializer.Serialize(sw, m_AppParams);
 				sw.Close();
 			}
 			catch (Exception exc)
