@@ -19,7 +19,6 @@ namespace SurfSense
 		private static LocalInitContainer m_AppParams;
 		private static bool m_GotFromWeb;
 		private static string m_CurrentLocale;
-		[System.Runtime.Serialization.OptionalField]
 		private static bool m_ShowSplash;
 
 		private static SettingsContainer m_AllSettings;
@@ -106,7 +105,7 @@ namespace SurfSense
 				// The resource name is built from the locale, so each supported locale needs an
 				// embedded "<locale>_Params.xml" resource. An unknown locale gives a null stream
 				// and lands in the catch.
-				System.IO.Stream myStream = myAssembly.GetManifestResourceStream("SurfSense.Resources."+ locale +"_Params.xml");
+				Stream myStream = myAssembly.GetManifestResourceStream("SurfSense.Resources."+ locale +"_Params.xml");
 				SoapFormatter soapFormatter = new SoapFormatter();
 				// The embedded resources are read with SoapFormatter, while the isolated-storage
 				// copies are written and read with XmlSerializer, so the two file formats are not
@@ -116,14 +115,13 @@ namespace SurfSense
 				myStream.Close();
 				success = true;
 				// Runs only after deserialization succeeded, so the cache is overwritten only with
-				// parsed defaults. If CacheParams throws, success is already true but the message
-				// box is still shown and false is returned.
+				// parsed defaults. If CacheParams throws, the message box is still shown, but
+				// success is already true and true is returned.
 				CacheParams(locale);
 			}
 			catch (Exception exc)
 			{
 				MessageBox.Show("There was a problem obtaining the local resource file..."+exc.Message);
-				exc.Message.ToString();
 			}
 			return success;
 		}
@@ -133,7 +131,7 @@ namespace SurfSense
 			try
 			{
 				Assembly myAssembly = Assembly.GetExecutingAssembly();
-				System.IO.Stream myStream = myAssembly.GetManifestResourceStream("SurfSense.Resources.CustomParams.xml");
+				Stream myStream = myAssembly.GetManifestResourceStream("SurfSense.Resources.CustomParams.xml");
 				SoapFormatter soapFormatter = new SoapFormatter();
 				result = (LocalInitContainer)soapFormatter.Deserialize(myStream);
 
@@ -141,9 +139,8 @@ namespace SurfSense
 
 				CacheCustomParams(result);
 			}
-			catch (Exception exc)
+			catch (Exception)
 			{
-				exc.Message.ToString();
 			}
 			return result;
 		}
@@ -164,8 +161,6 @@ namespace SurfSense
 				{
 					MessageBox.Show(exc.Message);
 				}
-
-				exc.Message.ToString();
 			}
 			return success;
 		}
@@ -195,9 +190,8 @@ namespace SurfSense
 				sr.Close();
 				success = true;
 			}
-			catch (Exception exc)
+			catch (Exception)
 			{
-				string message = exc.Message;
 				if (sr != null)
 				{
 					// Closed before the fallback, which rewrites this same file.
@@ -227,9 +221,8 @@ namespace SurfSense
 					(LocalInitContainer) xmlSerializer.Deserialize(sr);
 				sr.Close();
 			}
-			catch (Exception exc)
+			catch (Exception)
 			{
-				string message = exc.Message;
 				if (sr != null)
 				{
 					// Closed before the fallback, which rewrites this same file.
@@ -338,8 +331,7 @@ namespace SurfSense
 		}
 		internal static LocalInitContainer GetCustomParamsTemporarily()
 		{
-			LocalInitContainer result = GetTempCustomParamsFromLocalCache();
-			return result;
+			return GetTempCustomParamsFromLocalCache();
 		}
 		private static LocalInitContainer GetTempParamsFromLocalCache(string locale)
 		{
@@ -358,9 +350,8 @@ namespace SurfSense
 					(LocalInitContainer) xmlSerializer.Deserialize(sr);
 				sr.Close();
 			}
-			catch (Exception exc)
+			catch (Exception)
 			{
-				string message = exc.Message;
 				if (sr != null)
 				{
 					sr.Close();
@@ -377,15 +368,14 @@ namespace SurfSense
 			try
 			{
 				Assembly myAssembly = Assembly.GetExecutingAssembly();
-				System.IO.Stream myStream = myAssembly.GetManifestResourceStream("SurfSense.Resources."+ locale +"_Params.xml");
+				Stream myStream = myAssembly.GetManifestResourceStream("SurfSense.Resources."+ locale +"_Params.xml");
 				SoapFormatter soapFormatter = new SoapFormatter();
 				result = (LocalInitContainer)soapFormatter.Deserialize(myStream);
 
 				myStream.Close();
 			}
-			catch (Exception exc)
+			catch (Exception)
 			{
-				string message = exc.Message;
 			}
 			return result;
 		}
@@ -397,9 +387,8 @@ namespace SurfSense
 			{
 				result = rest.GetRestParams(locale);
 			}
-			catch (Exception exc)
+			catch (Exception)
 			{
-				string message = exc.Message;
 				result = null;
 			}
 			return result;
@@ -517,8 +506,7 @@ namespace SurfSense
 			keyCU = Registry.CurrentUser.CreateSubKey(REG_CU_SURFSENSE_KEY);
 			// Stored as the text "True" or "False" rather than a DWORD, so any reader must parse a
 			// string.
-			string str = showSplash ? "True" : "False";
-			keyCU.SetValue("ShowSplash", str);
+			keyCU.SetValue("ShowSplash", showSplash ? "True" : "False");
 			keyCU.Close();
 			m_ShowSplash = showSplash;
 		}

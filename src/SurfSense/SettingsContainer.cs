@@ -199,8 +199,6 @@ namespace SurfSense
 
 		private bool VerifyParams(LocalInitContainer ic)
 		{
-			bool ret = true;
-
 			// Only HOTKEY mode is accepted; a saved TYPING mode makes the whole file count as
 			// invalid.
 			if (m_OperationMode != OperationMode.HOTKEY)
@@ -215,7 +213,7 @@ namespace SurfSense
 			if (m_Opacity == 0)
 				return false;
 
-			return ret;
+			return true;
 		}
 
 		private void SetSettingsToDefaultValues(LocalInitContainer ic)
@@ -229,7 +227,7 @@ namespace SurfSense
 			m_HotKey							= '1';
 			m_HotKeyModifier					= HotKeyModifier.CTRL;
 			// Default browser rectangle is at the screen origin, 157 wide and 208 high.
-			m_BrowserLocation					= new System.Drawing.Rectangle(0, 0, 157, 208);
+			m_BrowserLocation					= new Rectangle(0, 0, 157, 208);
 			m_IgnoreCommonWords					= true;
 			m_SingleBrowserInstance				= true;
 			m_WordRecorder						= false;
