@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Serialization;
 using Microsoft.Win32;
 using Xunit;
 
@@ -87,9 +88,10 @@ namespace SurfSense.Tests
 				file.WriteByte((byte)'<');
 			}
 			Assert.False(ShowsAMessage(delegate { Assert.True(GlobalHelpers.GetGlobalParameters()); }));
-			GlobalHelpers.AppParams = null;
-			Assert.True(GlobalHelpers.GetParamsFromLocalCache("en-US"));
-			Assert.Equal(new string[] { "Google", "Bing" }, Names(GlobalHelpers.AppParams));
+			using (IsolatedStorageFileStream file = new IsolatedStorageFileStream("en-US_Params.xml", FileMode.Open, TestEnvironment.ProgramStore()))
+			{
+				Assert.Equal(new string[] { "Google", "Bing" }, Names((LocalInitContainer)new XmlSerializer(typeof(LocalInitContainer)).Deserialize(file)));
+			}
 		}
 
 		[Fact]
